@@ -5,7 +5,7 @@ using System.IO;
 
 namespace FenveRen.App_code
 {
-    class APPI
+    public class APPI
     {
         public string CreateHttpRequset1(string url)
         {

@@ -10,7 +10,7 @@ using System.Net.Http;
 
 namespace FenveRen.App_code
 {
-    class Api
+    public class Api
     {
         private bool U = false;
         private bool E = true;

@@ -10,7 +10,7 @@ using System.Windows.Forms;
 
 namespace FenveRen.App_code
 {
-    class DataInfo
+    public class DataInfo
     {
         //Adding the License
         public static string License = "YOUR_LICENSE_KEY";
