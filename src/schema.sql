@@ -1,0 +1,10 @@
+CREATE TABLE ClassName (id INTEGER, classname TEXT(255));
+INSERT INTO ClassName (id, classname) VALUES (1, '');
+CREATE TABLE Users (id INTEGER, username TEXT(255), userpassword TEXT(255), email TEXT(255), mobile TEXT(255), schoolname TEXT(255), city TEXT(255), sendername TEXT(255));
+CREATE TABLE Groups (id INTEGER, name TEXT(255), mobile TEXT(255));
+CREATE TABLE Contacts (id INTEGER, name TEXT(255), mobile TEXT(255));
+CREATE TABLE Students (id INTEGER, name TEXT(255), mobile TEXT(255));
+CREATE TABLE Executives (id INTEGER, name TEXT(255), mobile TEXT(255));
+CREATE TABLE Teachers (id INTEGER, name TEXT(255), mobile TEXT(255));
+CREATE TABLE Parents (id INTEGER, name TEXT(255), mobile TEXT(255));
+CREATE TABLE Maaref_Students (id INTEGER, name TEXT(255), mobile TEXT(255));
