@@ -86,7 +86,7 @@ namespace FenveRen.App_code
                 stream.Close();
                 string message_warning = string.Empty;
 
-                string ok = string_http_request.Substring(0, string_http_request.IndexOf(",") - 1);
+                string ok = string_http_request.Substring(0, string_http_request.IndexOf(","));
                 switch (ok)
                 {
                     case "101":
@@ -279,7 +279,7 @@ namespace FenveRen.App_code
                 sp.BindIPEndPointDelegate += delegate (ServicePoint servicePoint, IPEndPoint remoteEndPoint, int retryCount)
                 {
                     Console.WriteLine("BindIPEndpoint called");
-                    IPEndPoint endpoint = new IPEndPoint(IPAddress.Parse("203.0.113.10"), 443);
+                    IPEndPoint endpoint = new IPEndPoint(IPAddress.Parse(System.Configuration.ConfigurationManager.AppSettings["MoraLocalAddress"] ?? "203.0.113.10"), 443);
                     return endpoint;
                 };
 
