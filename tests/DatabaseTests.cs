@@ -11,7 +11,6 @@ namespace FenveRen.Tests
 {
     // DataInfo opens C:\shamelsms\shamelsms_school_network.mdb, which the OleDb stand-in reads
     // as ./shamelsms/shamelsms_school_network.mdb: each test makes it in a folder of its own.
-    [Collection("current directory")]
     public class DatabaseTests
     {
         internal static void MakeDatabase(bool withTables, params object[][] users)

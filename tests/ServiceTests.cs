@@ -14,7 +14,6 @@ namespace FenveRen.Tests
 {
     // Run under stubs/with-stand-ins.sh: the outside services are gateways.py, with the
     // accounts of stubs/accounts.json.
-    [Collection("current directory")]
     public class ServiceTests
     {
         private readonly Api api = new Api();
