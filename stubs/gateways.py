@@ -4,10 +4,10 @@ portal and its date file, mshastra, Mora, the SMS provider), which cannot be rea
 
 One HTTP proxy on 127.0.0.1: a plain-http request comes with its absolute URL; an https one
 comes as CONNECT host:443, is answered 200, then spoken in TLS with the certificate given. It
-answers for the hosts and paths that the code names (404 for any other), does each service's
-work from the request and from accounts.json, keeps its state in memory for the run, writes
-each message accepted as one line (service, sender, number, text) to standard output, and
-closes each connection after its answer.
+answers for the hosts and paths that the code names, each on its own scheme (404 for any
+other), does each service's work from the request and from accounts.json, keeps its state in
+memory for the run, writes each message accepted as one line (service, sender, number, text)
+to standard output, and closes each connection after its answer.
 
 Usage: gateways.py PORT_FILE CERT_FILE KEY_FILE ACCOUNTS_FILE
 It listens on a free port and writes that port to PORT_FILE once it listens."""
@@ -126,17 +126,17 @@ def provider(q):
 
 
 ROUTES = {
-    ("api.textmebot.com", "/crud/phone_add.php"): textmebot,
-    ("api.textmebot.com", "/whatsapp/apikey_check.php"): textmebot,
-    ("api.textmebot.com", "/send.php"): textmebot,
-    ("www.gateway-portal.example", "/api/httpSchoolWhatsapp.aspx"): lambda p, q: portal(q),
-    ("www.gateway-portal.example", "/Date/date.txt"): lambda p, q: datetime.date.today().isoformat(),
-    ("mshastra.com", "/sendurlcomma.aspx"): lambda p, q: mshastra(q),
-    ("www.mora-sa.com", "/api/v1/sendsms"): lambda p, q: mora_send(q),
-    ("www.mora-sa.com", "/api/v1/balance"): lambda p, q: mora_balance(q),
-    ("www.sms-provider.example", "/api/users.aspx"): lambda p, q: provider(q),
+    ("https", "api.textmebot.com", "/crud/phone_add.php"): textmebot,
+    ("https", "api.textmebot.com", "/whatsapp/apikey_check.php"): textmebot,
+    ("https", "api.textmebot.com", "/send.php"): textmebot,
+    ("https", "www.gateway-portal.example", "/api/httpSchoolWhatsapp.aspx"): lambda p, q: portal(q),
+    ("http", "www.gateway-portal.example", "/Date/date.txt"): lambda p, q: datetime.date.today().isoformat(),
+    ("https", "mshastra.com", "/sendurlcomma.aspx"): lambda p, q: mshastra(q),
+    ("https", "www.mora-sa.com", "/api/v1/sendsms"): lambda p, q: mora_send(q),
+    ("https", "www.mora-sa.com", "/api/v1/balance"): lambda p, q: mora_balance(q),
+    ("https", "www.sms-provider.example", "/api/users.aspx"): lambda p, q: provider(q),
 }
-TLS_HOSTS = {"api.textmebot.com", "mshastra.com", "www.mora-sa.com"}
+TLS_HOSTS = {host for scheme, host, path in ROUTES if scheme == "https"}
 
 
 class Proxy(http.server.BaseHTTPRequestHandler):
@@ -162,7 +162,7 @@ class Proxy(http.server.BaseHTTPRequestHandler):
         body = self.rfile.read(length).decode("utf-8") if length else ""
         query = {k: v[0] for k, v in parse_qs(url.query).items()}
         query.update({k: v[0] for k, v in parse_qs(body).items()})
-        route = ROUTES.get((host, url.path))
+        route = ROUTES.get(("https" if self.tunnel_host else "http", host, url.path))
         if route is None:
             return self.answer(404, "Not found")
         with LOCK:

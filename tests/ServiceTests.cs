@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -17,6 +18,13 @@ namespace FenveRen.Tests
     public class ServiceTests
     {
         private readonly Api api = new Api();
+        private const string Homework = "الواجب #3: صفحة 10 + 11 & المراجعة 100%";
+
+        // The last message that the stand-in accepted: service, sender, number and text.
+        private static string LastSent()
+        {
+            return File.ReadAllLines(Environment.GetEnvironmentVariable("GATEWAYS_LOG")).Last();
+        }
 
         [Fact]
         public void TextMeBot_adds_a_phone_checks_the_key_and_sends_from_that_phone()
@@ -24,7 +32,8 @@ namespace FenveRen.Tests
             Assert.Contains("\"success\"", api.AddPhoneToWhatsapp("tmb-key-1", "966511111111").Result);
             Assert.Contains("\"phone\": \"966511111111\"", api.checkApikeyStatus("tmb-key-1", "tmb-pass-1").Result);
             Assert.Equal("{\"status\": \"success\", \"message\": \"Sent to 966522222222 from 966511111111\"}",
-                api.SendWhatsapp_Text("tmb-key-1", "966522222222", "مرحبا").Result);
+                api.SendWhatsapp_Text("tmb-key-1", "966522222222", Homework).Result);
+            Assert.Equal("textmebot\t966511111111\t966522222222\t" + Homework, LastSent());
         }
 
         [Fact]
@@ -38,7 +47,8 @@ namespace FenveRen.Tests
         [Fact]
         public void Portal_answer_code_is_told_in_arabic()
         {
-            Assert.Equal("تم الارسال بنجاح", api.sendmessageWahtsapp("school1", "secret1", "SCHOOL", "966533333333", "hello"));
+            Assert.Equal("تم الارسال بنجاح", api.sendmessageWahtsapp("school1", "secret1", "SCHOOL", "966533333333", Homework));
+            Assert.Equal("portal\tSCHOOL\t966533333333\t" + Homework, LastSent());
             Assert.Equal("قد يكون اسم المستخدم او كلمة الملرور غير صحيح ", api.sendmessageWahtsapp("school1", "wrong", "SCHOOL", "966533333333", "hello"));
             Assert.Equal("رصيد غير كافي لارسال الرسالة", api.sendmessageWahtsapp("school2", "secret2", "POOR", "966533333333", "hello"));
             Assert.Equal("اسم المرسل غير مسموح", api.sendmessageWahtsapp("school1", "secret1", "OTHER", "966533333333", "hello"));
@@ -54,7 +64,8 @@ namespace FenveRen.Tests
         [Fact]
         public void Mshastra_sends_to_each_number_and_refuses_a_wrong_password_or_short_balance()
         {
-            Assert.Equal("Send Successful to 2 numbers", api.SendMsgWorld("world1", "wpass1", "WORLD", "966544444444,966555555555", "hello"));
+            Assert.Equal("Send Successful to 2 numbers", api.SendMsgWorld("world1", "wpass1", "WORLD", "966544444444,966555555555", Homework));
+            Assert.Equal("mshastra\tWORLD\t966555555555\t" + Homework, LastSent());
             Assert.Equal("Invalid Username or Password", api.SendMsgWorld("world1", "wrong", "WORLD", "966544444444", "hello"));
             Assert.Equal("No Balance", api.SendMsgWorld("world2", "wpass2", "WORLD", "966544444444,966555555555", "hello"));
         }
@@ -63,7 +74,8 @@ namespace FenveRen.Tests
         public void Mora_send_lowers_the_balance_that_both_balance_calls_read()
         {
             int before = int.Parse(api.GetMoraBalance("mora1", "mora-key-1"));
-            Assert.Equal("Sent to 2 numbers", api.SendMora("mora1", "mora-key-1", "MORA", "966566666666,966577777777", "hello"));
+            Assert.Equal("Sent to 2 numbers", api.SendMora("mora1", "mora-key-1", "MORA", "966566666666,966577777777", Homework));
+            Assert.Equal("mora\tMORA\t966577777777\t" + Homework, LastSent());
             Assert.Equal((before - 2).ToString(), api.GetMoraBalance("mora1", "mora-key-1"));
             Assert.Equal((before - 2).ToString(), api.GetMoraBalanceNew("mora1", "mora-key-1"));
         }
@@ -101,6 +113,7 @@ namespace FenveRen.Tests
                 Assert.Equal("POST /do application/json {\"b\":2}", api.DoWebRequest(url + "/do", "{\"b\":2}"));
                 Assert.Equal("no such path: /missing", api.DoWebRequest(url + "/missing", "{}"));
                 Assert.Equal("POST /form application/x-www-form-urlencoded a=1", api.CreateHttpRequset(url + "/form", "a=1"));
+                api.sendmessageWahtsapp("school1", "secret1", "SCHOOL", "966533333333", "hello");
                 Assert.Equal("POST /upload", api.uploadHttpRequest(url + "/upload"));
                 Assert.Equal("GET /get?x=1", api.httpRequest(url + "/get?x=1"));
                 Assert.Equal("GET /auth?u=2", api.authenticateUser(url + "/auth?u=2"));
@@ -108,6 +121,9 @@ namespace FenveRen.Tests
                 Assert.Equal("GET /update?g=4", api.updategroup(url + "/update?g=4"));
                 Assert.Equal("GET /delete?g=5", api.deletegroup(url + "/delete?g=5"));
                 Assert.Equal("GET /appi", appi.CreateHttpRequset1(url + "/appi"));
+                Assert.Equal("", appi.CreateHttpRequset1(url + "/empty"));
+                Assert.Equal("", api.httpRequest(url + "/empty"));
+                Assert.Equal("", api.addgroup(url + "/empty"));
                 Assert.Equal("POST /appi application/x-www-form-urlencoded c=3", appi.CreateHttpRequset(url + "/appi", "c=3"));
             }
             finally
@@ -116,7 +132,8 @@ namespace FenveRen.Tests
             }
         }
 
-        // Answers each request with its method, path, content type and body; /missing with 404.
+        // Answers each request with its method, path, content type and body; /missing with 404
+        // and /empty with nothing.
         private static void Echo(HttpListener listener)
         {
             while (listener.IsListening)
@@ -126,7 +143,7 @@ namespace FenveRen.Tests
                 catch (Exception) { return; }
                 string body = new StreamReader(context.Request.InputStream).ReadToEnd();
                 string path = context.Request.RawUrl;
-                string text = path == "/missing" ? "no such path: " + path
+                string text = path == "/missing" ? "no such path: " + path : path == "/empty" ? ""
                     : context.Request.HttpMethod + " " + path + (body == "" ? "" : " " + context.Request.ContentType + " " + body);
                 context.Response.StatusCode = path == "/missing" ? 404 : 200;
                 byte[] data = System.Text.Encoding.UTF8.GetBytes(text);

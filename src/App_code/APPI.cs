@@ -14,7 +14,7 @@ namespace FenveRen.App_code
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(url);
                 HttpWebResponse myResp = (HttpWebResponse)myRequest.GetResponse();
                 StreamReader sr = new StreamReader(myResp.GetResponseStream());
-                string pageContent = sr.ReadLine().ToString();
+                string pageContent = sr.ReadLine() ?? string.Empty;
                 sr.Close();
                 myResp.Close();
                 return pageContent;

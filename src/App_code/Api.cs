@@ -48,7 +48,7 @@ namespace FenveRen.App_code
             try
             {
                 var client = new HttpClient();
-            var request = new HttpRequestMessage(HttpMethod.Get, "https://api.textmebot.com/send.php?recipient=" + phone_reciever + "&apikey=" + api_key + "&text=" + message + "&return=json");
+            var request = new HttpRequestMessage(HttpMethod.Get, "https://api.textmebot.com/send.php?recipient=" + WebUtility.UrlEncode(phone_reciever) + "&apikey=" + WebUtility.UrlEncode(api_key) + "&text=" + WebUtility.UrlEncode(message) + "&return=json");
             var response = await client.SendAsync(request);
             response.EnsureSuccessStatusCode();
             return await response.Content.ReadAsStringAsync();
@@ -63,8 +63,8 @@ namespace FenveRen.App_code
         public string sendmessageWahtsapp(string USER_NAME, string PASSWRD, string SENDER, string RECIEVER, string MESSAGE)
         {
             string string_http_request = string.Empty;
-            url = "http://www.gateway-portal.example/api/httpSchoolWhatsapp.aspx";
-            query = "username=" + USER_NAME + "&password=" + PASSWRD + "&mobile=" + RECIEVER + "&unicodetype=" + UNICOD + "&message=" + MESSAGE + "&sender=" + SENDER;
+            url = "https://www.gateway-portal.example/api/httpSchoolWhatsapp.aspx";
+            string query = "username=" + WebUtility.UrlEncode(USER_NAME) + "&password=" + WebUtility.UrlEncode(PASSWRD) + "&mobile=" + WebUtility.UrlEncode(RECIEVER) + "&unicodetype=" + UNICOD + "&message=" + WebUtility.UrlEncode(MESSAGE) + "&sender=" + WebUtility.UrlEncode(SENDER);
             
             try
             {
@@ -185,7 +185,7 @@ namespace FenveRen.App_code
             try
             {
                 string url = "https://mshastra.com/sendurlcomma.aspx";
-                string parameters = "user=" + username + "&pwd=" + password + "&mobileno=" + mobile + "&senderid=" + sendername + "&msgtext=" + message+ "&priority=High&CountryCode=ALL";
+                string parameters = "user=" + WebUtility.UrlEncode(username) + "&pwd=" + WebUtility.UrlEncode(password) + "&mobileno=" + WebUtility.UrlEncode(mobile) + "&senderid=" + WebUtility.UrlEncode(sendername) + "&msgtext=" + WebUtility.UrlEncode(message) + "&priority=High&CountryCode=ALL";
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(url);
                 myRequest.Method = "POST";
                 byte[] data = Encoding.UTF8.GetBytes(parameters);
@@ -218,7 +218,7 @@ namespace FenveRen.App_code
                 System.Net.ServicePointManager.Expect100Continue = true;
                 System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 string url = "https://www.mora-sa.com/api/v1/sendsms?";
-                string parameters = "api_key=" + api_key + "&username=" + username + "&numbers=" + mobile + "&sender=" + sendername + "&message=" + message + "&return=text";
+                string parameters = "api_key=" + WebUtility.UrlEncode(api_key) + "&username=" + WebUtility.UrlEncode(username) + "&numbers=" + WebUtility.UrlEncode(mobile) + "&sender=" + WebUtility.UrlEncode(sendername) + "&message=" + WebUtility.UrlEncode(message) + "&return=text";
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(url);
                 myRequest.Method = "POST";
                 byte[] data = Encoding.UTF8.GetBytes(parameters);
@@ -396,7 +396,7 @@ namespace FenveRen.App_code
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(url);
                 HttpWebResponse myResp = (HttpWebResponse)myRequest.GetResponse();
                 StreamReader sr = new StreamReader(myResp.GetResponseStream());
-                string pageContent = sr.ReadLine().ToString();
+                string pageContent = sr.ReadLine() ?? string.Empty;
                 sr.Close();
                 myResp.Close();
                 return pageContent;
@@ -477,7 +477,7 @@ namespace FenveRen.App_code
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(url);
                 HttpWebResponse myResp = (HttpWebResponse)myRequest.GetResponse();
                 StreamReader sr = new StreamReader(myResp.GetResponseStream());
-                string pageContent = sr.ReadLine().ToString();
+                string pageContent = sr.ReadLine() ?? string.Empty;
                 sr.Close();
                 myResp.Close();
                 return pageContent;

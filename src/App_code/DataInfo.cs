@@ -172,7 +172,7 @@ namespace FenveRen.App_code
             string username = GetUserName();
             string password = GetPassword();
             string sendernames = string.Empty;
-            string url = "http://www.sms-provider.example/api/users.aspx?code=3&username=" + Uri.EscapeDataString(username ?? string.Empty) + "&password=" + Uri.EscapeDataString(password ?? string.Empty);
+            string url = "https://www.sms-provider.example/api/users.aspx?code=3&username=" + Uri.EscapeDataString(username ?? string.Empty) + "&password=" + Uri.EscapeDataString(password ?? string.Empty);
             try
             {
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
