@@ -258,6 +258,8 @@ namespace FenveRen.App_code
                 System.IO.Stream stream = myResp.GetResponseStream();
                 System.IO.StreamReader streamReader = new System.IO.StreamReader(stream);
                 string bearerToken = streamReader.ReadToEnd();
+                streamReader.Close();
+                myResp.Close();
                 Root root = JsonConvert.DeserializeObject<Root>(bearerToken);
                 int balance = root.data.balance;
                 return balance.ToString();                
@@ -384,6 +386,10 @@ namespace FenveRen.App_code
                 else if (ex.Status == WebExceptionStatus.Timeout)
                 {
                     response = "Request timeout is expired.";
+                }
+                else
+                {
+                    response = ex.Message;
                 }
             }
             Console.WriteLine(response);

@@ -41,7 +41,9 @@ namespace FenveRen.App_code
                     dbc.ExecuteNonQuery();
                 }
                 catch (Exception exp)
-                { }
+                {
+                    new MessageBox_Error(exp.Message).ShowDialog();
+                }
                 finally
                 {
                     connection.Close();
