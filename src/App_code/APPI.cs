@@ -42,10 +42,10 @@ namespace FenveRen.App_code
                 stream = httpResponse.GetResponseStream();
                 StreamReader sr = new StreamReader(stream);
 
-                string string_http_request = sr.ReadLine();
+                string string_http_response = sr.ReadLine();
                 sr.Close();
                 stream.Close();
-                return string_http_request;
+                return string_http_response;
             }
             catch (Exception msg)
             {

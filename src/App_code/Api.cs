@@ -62,7 +62,7 @@ namespace FenveRen.App_code
         #endregion
         public string sendmessageWahtsapp(string USER_NAME, string PASSWRD, string SENDER, string RECIEVER, string MESSAGE)
         {
-            string string_http_request = string.Empty;
+            string string_http_response = string.Empty;
             url = "https://www.gateway-portal.example/api/httpSchoolWhatsapp.aspx";
             string query = "username=" + WebUtility.UrlEncode(USER_NAME) + "&password=" + WebUtility.UrlEncode(PASSWRD) + "&mobile=" + WebUtility.UrlEncode(RECIEVER) + "&unicodetype=" + UNICOD + "&message=" + WebUtility.UrlEncode(MESSAGE) + "&sender=" + WebUtility.UrlEncode(SENDER);
             
@@ -81,13 +81,13 @@ namespace FenveRen.App_code
                 HttpWebResponse httpResponse = (HttpWebResponse)myRequest.GetResponse();
                 stream = httpResponse.GetResponseStream();
                 StreamReader sr = new StreamReader(stream);
-                string_http_request= sr.ReadLine();
+                string_http_response= sr.ReadLine();
                 sr.Close();
                 stream.Close();
                 string message_warning = string.Empty;
 
-                string ok = string_http_request.Substring(0, string_http_request.IndexOf(","));
-                switch (ok)
+                string code = string_http_response.Substring(0, string_http_response.IndexOf(","));
+                switch (code)
                 {
                     case "101":
                         message_warning = "معاملات خاطئة";
@@ -169,10 +169,10 @@ namespace FenveRen.App_code
                 HttpWebResponse httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                 stream = httpResponse.GetResponseStream();
                 StreamReader sr = new StreamReader(stream);
-                string string_http_request = sr.ReadLine();
+                string string_http_response = sr.ReadLine();
                 sr.Close();
                 stream.Close();
-                return string_http_request;                
+                return string_http_response;                
             }
             catch (Exception msg)
             {
@@ -199,10 +199,10 @@ namespace FenveRen.App_code
                 HttpWebResponse httpResponse = (HttpWebResponse)myRequest.GetResponse();
                 stream = httpResponse.GetResponseStream();
                 StreamReader sr = new StreamReader(stream);
-                string string_http_request = sr.ReadLine();
+                string string_http_response = sr.ReadLine();
                 sr.Close();
                 stream.Close();
-                return string_http_request;
+                return string_http_response;
             }
             catch (Exception msg)
             {
@@ -232,10 +232,10 @@ namespace FenveRen.App_code
                 HttpWebResponse httpResponse = (HttpWebResponse)myRequest.GetResponse();
                 stream = httpResponse.GetResponseStream();
                 StreamReader sr = new StreamReader(stream);
-                string string_http_request = sr.ReadLine();
+                string string_http_response = sr.ReadLine();
                 sr.Close();
                 stream.Close();
-                return string_http_request;
+                return string_http_response;
             }
             catch (Exception msg)
             {
@@ -257,10 +257,10 @@ namespace FenveRen.App_code
                 WebResponse myResp = request.GetResponse();
                 System.IO.Stream stream = myResp.GetResponseStream();
                 System.IO.StreamReader streamReader = new System.IO.StreamReader(stream);
-                string bearerToken = streamReader.ReadToEnd();
+                string strResponse = streamReader.ReadToEnd();
                 streamReader.Close();
                 myResp.Close();
-                Root root = JsonConvert.DeserializeObject<Root>(bearerToken);
+                Root root = JsonConvert.DeserializeObject<Root>(strResponse);
                 int balance = root.data.balance;
                 return balance.ToString();                
             }
@@ -318,18 +318,18 @@ namespace FenveRen.App_code
 
                 HttpWebResponse httpResponse = (HttpWebResponse)myRequest.GetResponse();
                 stream = httpResponse.GetResponseStream();
-                string xx = "";
+                string pageContent = "";
                 StreamReader sr = new StreamReader(stream);
                 if (!(sr.EndOfStream))
                 {
-                    var xxx = sr.ReadLine();
+                    var line = sr.ReadLine();
 
-                    if (!(xxx.Contains("<"))) if (!(xxx.Contains("script"))) if (!(xxx.Contains("document"))) if (!(xxx.Contains(">"))) xx += xxx;
+                    if (!(line.Contains("<"))) if (!(line.Contains("script"))) if (!(line.Contains("document"))) if (!(line.Contains(">"))) pageContent += line;
                 }
                    
                 sr.Close();
                 stream.Close();
-                return xx;
+                return pageContent;
             }
             catch (Exception msg)
             {
@@ -466,10 +466,10 @@ namespace FenveRen.App_code
                 stream = httpResponse.GetResponseStream();
                 StreamReader sr = new StreamReader(stream);
 
-                string string_http_request = sr.ReadLine();
+                string string_http_response = sr.ReadLine();
                 sr.Close();
                 stream.Close();
-                return string_http_request;
+                return string_http_response;
             }
             catch (Exception msg)
             {

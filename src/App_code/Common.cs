@@ -38,9 +38,9 @@ namespace FenveRen.App_code
         }
         public static int MessageCount(string message)
         {
-            string[] strSpiltMobile = message.Split('\n');
-            int ntCountSplite = strSpiltMobile.Length - 1;
-            int ntMsgCount = message.Length + ntCountSplite;            
+            string[] strLines = message.Split('\n');
+            int ntLineBreaks = strLines.Length - 1;
+            int ntMsgCount = message.Length + ntLineBreaks;            
             bool isUnicode = false;
             if (unicode(message))
             {
