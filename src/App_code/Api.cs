@@ -124,8 +124,6 @@ namespace FenveRen.App_code
 
         public string getDate()
         {
-            string pageContent = "";
-            string checkPasswordHttpRequset = "";
             System.Net.WebResponse response=null;
             StreamReader sr=null;
             try
@@ -134,15 +132,11 @@ namespace FenveRen.App_code
                 myRequest.Method = "GET";
                 response = myRequest.GetResponse();
                 sr = new StreamReader(response.GetResponseStream(), Encoding.Default, true);
-                if ((pageContent = sr.ReadLine()) != null)
-                {
-                    return pageContent;
-                }
-                return pageContent;
+                return sr.ReadLine();
             }
             catch (Exception ex)
             {
-                return pageContent = ex.Message;
+                return ex.Message;
             }
             finally
             {
@@ -419,7 +413,7 @@ namespace FenveRen.App_code
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(url);
                 HttpWebResponse myResp = (HttpWebResponse)myRequest.GetResponse();
                 StreamReader sr = new StreamReader(myResp.GetResponseStream());
-                string pageContent = sr.ReadToEnd().ToString();
+                string pageContent = sr.ReadToEnd();
                 sr.Close();
                 myResp.Close();
                 return pageContent;
@@ -436,7 +430,7 @@ namespace FenveRen.App_code
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(url);
                 HttpWebResponse myResp = (HttpWebResponse)myRequest.GetResponse();
                 StreamReader sr = new StreamReader(myResp.GetResponseStream());
-                string pageContent = sr.ReadToEnd().ToString();
+                string pageContent = sr.ReadToEnd();
                 sr.Close();
                 myResp.Close();
                 return pageContent;
@@ -500,7 +494,7 @@ namespace FenveRen.App_code
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(url);
                 HttpWebResponse myResp = (HttpWebResponse)myRequest.GetResponse();
                 StreamReader sr = new StreamReader(myResp.GetResponseStream());
-                string pageContent = sr.ReadToEnd().ToString();
+                string pageContent = sr.ReadToEnd();
                 sr.Close();
                 myResp.Close();
                 return pageContent;

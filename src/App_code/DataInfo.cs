@@ -69,7 +69,7 @@ namespace FenveRen.App_code
                 OleDbDataReader dbr = dbc.ExecuteReader();
                 if (dbr.Read())
                 {
-                    return classname = dbr.GetString(1);
+                    return dbr.GetString(1);
                 }
                 else
                 {
@@ -77,7 +77,7 @@ namespace FenveRen.App_code
                 }
                     
                 }
-                catch (Exception exp)
+                catch (Exception)
                 {
                     return string.Empty;
                 }
@@ -187,9 +187,8 @@ namespace FenveRen.App_code
                 return  sendernames;
             }
 
-            catch (Exception exp)
+            catch (Exception)
             {
-                string error = exp.Message;
                 return sendernames;
             }
         }
